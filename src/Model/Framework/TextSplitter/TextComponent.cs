@@ -1,0 +1,18 @@
+using System.Windows;
+
+namespace WTwitter.Model.Framework.TextSplitter
+{
+    public abstract class TextComponent
+    {
+        public string Text
+        {
+            get;
+            set;
+        }
+
+        public abstract TextComponentType Type
+        {
+            get;
+        }
+    }
+}

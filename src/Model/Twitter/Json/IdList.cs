@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace WTwitter.Model.Twitter.Json
+{
+    [DataContract]
+    public class IdList
+    {
+        [DataMember(Name = "ids")]
+        public List<long> Ids { get; set; }
+
+        [DataMember(Name = "next_cursor")]
+        public int NextCursor { get; set; }
+
+        [DataMember(Name = "previous_cursor")]
+        public int PreviousCursor { get; set; }
+    }
+}
