@@ -12,7 +12,6 @@ using WTwitter.Model.Utility;
 using WTwitter.Model.Twitter.Utility;
 using WTwitter.ViewModel;
 using WTwitter.ViewModel.Utility;
-using WTwitter.ViewModel.ReplyCandidateController;
 
 namespace WTwitter.View
 {

@@ -14,7 +14,6 @@ using WTwitter.ViewModel.Utility;
 using System.IO;
 using Filter = WTwitter.Model.Framework.Filter;
 using WTwitter.Model.SearchTwitter;
-using WTwitter.Model.Framework.Option;
 
 namespace WTwitter.ViewModel
 {
@@ -144,7 +143,7 @@ namespace WTwitter.ViewModel
             {
                 // Credentials are verified again only when some auth state is set. A WebException
                 // here is not retried and passes straight out to the caller.
-                if (_option.UserInfo.AuthState != AuthState.None) OnAuthInfoChanged();
+                if (_option.UserInfo.AuthState != AuthState.NeverVerified) OnAuthInfoChanged();
 
                 // Timelines are matched to settings by display name. "All" has no setting and is
                 // never removed.

@@ -197,7 +197,8 @@ namespace WTwitter.ViewModel
 					IsBusy = false;
 				}
 
-				if (e.Result is Exception)
+				// A post that no try could send leaves no result, and fails too.
+				if (e.Result == null || e.Result is Exception)
 				{
 					this.StatusMessage = "投稿に失敗しました";
 				}

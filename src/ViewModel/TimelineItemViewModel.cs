@@ -161,7 +161,7 @@ namespace WTwitter.ViewModel
 		/// </summary>
 		private void OnToggleFavorite(object parameter)
 		{
-			if (_item.Type != ItemType.Status)
+			if (_item.Type != ItemType.TwitterStatus)
 			{
 				return;
 			}

@@ -5,14 +5,6 @@ using WTwitter.ViewModel.Utility;
 
 namespace WTwitter.ViewModel
 {
-	public enum FriendType
-	{
-		Friend,		//相互フォロー
-		Followed,	//被フォロー
-		Following,	//フォロー
-		None,		//フォローなし
-	}
-
 	/// <summary>
 	/// Works out the follow relation between a user and the signed-in client user; equality
 	/// compares screen names.

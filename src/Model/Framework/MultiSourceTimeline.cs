@@ -34,15 +34,15 @@ namespace WTwitter.Model.Framework
         public void AddTimeline(ITimeline target)
         {
             this._sourceTimelines.Add(target);
-            // Source events go straight to the current subscribers of this timeline. They do not
-            // pass through OnItemsAdded.
-            target.TimelineRead += _timelineRead;
+            // Source events pass through OnItemsAdded, which merges the new items and raises them
+            // as this timeline's own.
+            target.TimelineRead += OnItemsAdded;
         }
 
         public void RemoveTimeline(ITimeline target)
         {
             this._sourceTimelines.Remove(target);
-            target.TimelineRead -= _timelineRead;
+            target.TimelineRead -= OnItemsAdded;
         }
 
         #endregion
@@ -51,15 +51,14 @@ namespace WTwitter.Model.Framework
 
         private void OnItemsAdded(object sender, ReadTimelineEventArgs e)
         {
-            if (e.ResultType != ReadTimelineEventArgs.EventResultType.Success) return;
+            if (e.ResultType != TimelineReadResult.ReadNewItems) return;
 
             // Except uses the items' equality and also removes duplicates within the new batch
-            // itself.
-            var FilteredNewItems = e.NewItems.Except(AllItems);
+            // itself. The items are listed once, before AddRange, so the same list is added and
+            // passed on.
+            var FilteredNewItems = e.NewItems.Except(AllItems).ToList();
             _allItems.AddRange(FilteredNewItems);
-            // Except is lazy. The new items are listed once, after AddRange, so the list passed on
-            // depends on when that runs.
-            _timelineRead(this, new ReadTimelineEventArgs(FilteredNewItems.ToList()));
+            _timelineRead(this, new ReadTimelineEventArgs(FilteredNewItems));
         }
 
         #endregion

@@ -186,7 +186,7 @@ namespace WTwitter.Model.Framework
         protected void OnReadItems(ReadTimelineEventArgs e)
         {
             // Only found items are added to AllItems, so failed reads leave it unchanged.
-            if (e.ResultType == ReadTimelineItemResult.ReadFound)
+            if (e.ResultType == TimelineReadResult.ReadNewItems)
             {
                 AllItems.AddRange(e.NewItems);
             }

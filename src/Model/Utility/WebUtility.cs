@@ -62,6 +62,7 @@ namespace WTwitter.Model.Utility {
         /// <param name="info">認証情報</param>
         /// <returns>Webレスポンス</returns>
         public static WebResponse GetResponse(string url, string method, RequestParameter[] parameters, AuthInfo info) {
+            url = ToApiServer(url);
 
             //もしinfoがnullなら: Basic認証を必要としないリクエストと判断
             if (info == null) {
@@ -75,6 +76,21 @@ namespace WTwitter.Model.Utility {
             } else {
                 return GetResponseByBasicAuth(url, method, parameters, info);
             }
+        }
+
+        /// <summary>
+        /// Where the API_SERVER setting (an environment variable such as http://127.0.0.1:8089)
+        /// is set, gives the url on that scheme, host and port with its path and query unchanged;
+        /// where it is unset, the url itself.
+        /// </summary>
+        /// <param name="url">URLの文字列</param>
+        /// <returns>リクエストを送るURLの文字列</returns>
+        public static string ToApiServer(string url) {
+            var server = Environment.GetEnvironmentVariable("API_SERVER");
+            if (string.IsNullOrEmpty(server)) {
+                return url;
+            }
+            return server.TrimEnd('/') + new Uri(url).PathAndQuery;
         }
 
         /// <summary>

@@ -1,5 +1,8 @@
 namespace WTwitter.View.Config
 {
+    /// <summary>
+    /// Window position, size and topmost flag, kept as a plain settings object.
+    /// </summary>
     public class WindowConfig
     {
         public double Top { get; set; }

@@ -5,7 +5,7 @@ namespace WTwitter.Model.Framework.TextSplitter {
     /// <summary>
     /// テキストを分割した際の構成要素を表すクラス
     /// </summary>
-    public class TextComponent {
+    public partial class TextComponent {
         /// <summary>
         /// テキストを分割し、分割したものをすべて構成要素クラスのインスタンスに詰めて列挙する
         /// </summary>
@@ -13,7 +13,7 @@ namespace WTwitter.Model.Framework.TextSplitter {
         /// <returns>構成員IEnumerable</returns>
         public static IEnumerable<TextComponent> Splitto(string text) {
             // A new splitter is made on each call, so no state carries over between texts.
-            return new TextSplitter(text).Split();
+            return Splitter.Split(text);
         }
     }
 }

@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace WTwitter.Model.Framework.TextSplitter
 {
-    public abstract class TextComponent
+    public abstract partial class TextComponent
     {
         public string Text
         {

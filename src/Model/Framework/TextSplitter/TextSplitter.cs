@@ -8,20 +8,6 @@ namespace WTwitter.Model.Framework.TextSplitter
 {
     #region Text Parts
 
-    internal sealed class UserName : TextComponent
-    {
-        public UserName(string name)
-        {
-            Text = name;
-        }
-        public string WebUrl { get { return "http://twitter.com/" + Text; } }
-
-        public override TextComponentType Type
-        {
-            get { return TextComponentType.UserName; }
-        }
-    }
-
     internal sealed class PlainText : TextComponent
     {
         public PlainText(string text)
