@@ -17,13 +17,13 @@ namespace Client.Tests
 {
     public class ModelTests
     {
-        internal static TwitterItem Item(long id, string screenName, string text)
+        internal static TwitterItem Item(long id, string screenName, string text, TimeSpan age = default(TimeSpan))
         {
             return new TwitterItem(new Status
             {
                 Id = id,
                 Text = text,
-                CreatedAtString = DateTime.UtcNow.AddMinutes(-90).ToString("ddd MMM dd HH:mm:ss +0000 yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                CreatedAtString = DateTime.UtcNow.Subtract(age).ToString("ddd MMM dd HH:mm:ss +0000 yyyy", System.Globalization.CultureInfo.InvariantCulture),
                 User = new User { Id = id + 1, ScreenName = screenName }
             });
         }
