@@ -64,8 +64,7 @@ namespace WTwitter.ViewModel
 			{
 				return _openAuthorizePageCommand ?? (_openAuthorizePageCommand = new RelayCommand(param =>
 				{
-					var consumer = new Consumer(OAuthData.ConsumerKey, OAuthData.ConsumerSecret);
-					_requestToken = consumer.GetRequestToken(OAuthData.RequestTokenURL, OAuthData.AuthorizationRealm);
+					_requestToken = NewConsumer().GetRequestToken(OAuthData.RequestTokenURL, OAuthData.AuthorizationRealm);
 					AuthorizeUrl = OAuthData.AuthorizeURL + "?oauth_token=" + Uri.EscapeDataString(_requestToken.TokenValue);
 					CommonCommands.OpenByBrowser.Execute(AuthorizeUrl);
 				}));
@@ -170,9 +169,7 @@ namespace WTwitter.ViewModel
 		{
 			if (UserInfo.IsUseOAuth && !string.IsNullOrEmpty(Verifier) && _requestToken != null)
 			{
-				var consumer = new Consumer(OAuthData.ConsumerKey, OAuthData.ConsumerSecret);
-				_option.AccessTokenTmp = consumer.GetAccessToken(_requestToken, Verifier, OAuthData.AccessTokenURL, OAuthData.AuthorizationRealm);
-				UserInfo.AccessToken = _option.AccessTokenTmp;
+				_option.AccessTokenTmp = NewConsumer().GetAccessToken(_requestToken, Verifier, OAuthData.AccessTokenURL, OAuthData.AuthorizationRealm);
 				_requestToken = null;
 				Verifier = "";
 			}
@@ -183,7 +180,7 @@ namespace WTwitter.ViewModel
 		/// </summary>
 		public void CancelEdit()
 		{
-			if (_restore != null) _restore();
+			_restore();
 		}
 
 		/// <summary>
@@ -192,6 +189,11 @@ namespace WTwitter.ViewModel
 		public void Save()
 		{
 			_option.Save();
+		}
+
+		private static Consumer NewConsumer()
+		{
+			return new Consumer(OAuthData.ConsumerKey, OAuthData.ConsumerSecret);
 		}
 
 		private static Action Remember(TimelineSetting setting)

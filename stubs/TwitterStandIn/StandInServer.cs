@@ -16,7 +16,7 @@ using System.Web.Script.Serialization;
 
 namespace TwitterStandIn
 {
-    public sealed class StandInServer : IDisposable
+    public sealed class StandInServer
     {
         class Account
         {
@@ -107,11 +107,6 @@ namespace TwitterStandIn
             _listener.Close();
         }
 
-        public void Dispose()
-        {
-            Stop();
-        }
-
         void Serve()
         {
             while (true)
@@ -162,7 +157,6 @@ namespace TwitterStandIn
             switch (path)
             {
                 case "/statuses/update.json":
-                case "/1/statuses/update.json":
                     if (me == null) { Unauthorized(context); return; }
                     var text = form["status"] ?? "";
                     if (text.Length == 0 || text.Length > 140) { Error(context, 403, "Status is empty or over 140 characters."); return; }

@@ -18,9 +18,9 @@ namespace Client.Tests
     /// </summary>
     internal static class StandIn
     {
-        static readonly StandInServer Server = Start();
+        static readonly StandInServer Server;
 
-        static StandInServer Start()
+        static StandIn()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -35,7 +35,7 @@ namespace Client.Tests
             });
             server.Start();
             Environment.SetEnvironmentVariable("API_SERVER", server.BaseUrl);
-            return server;
+            Server = server;
         }
 
         public static string BaseUrl
@@ -46,7 +46,7 @@ namespace Client.Tests
         /// <summary>Signs in as MainWindowViewModel does: verify, then load the follow ids.</summary>
         public static AuthInfo SignIn(string name)
         {
-            var info = new AuthInfo { UserName = name, Password = BaseUrl != null ? "secret" : null };
+            var info = new AuthInfo { UserName = name, Password = "secret" };
             Assert.True(info.VerifyCredential());
             info.User.LoadFollowersIds(info);
             info.User.LoadFollowingIds(info);
