@@ -3,7 +3,7 @@ using System;
 namespace WTwitter.ViewModel
 {
 	/// <summary>
-	/// 閉じることを要求できるViewModel。The view that shows it closes on RequestClose.
+	/// 閉じることを要求できるViewModel。表示しているViewはRequestCloseで閉じる
 	/// </summary>
 	public abstract class ClosableViewModelBase : ViewModelBase
 	{

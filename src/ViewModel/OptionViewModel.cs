@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net;
 using System.Windows.Input;
 using OAuthLib;
+using WTwitter.Model.Framework;
 using WTwitter.Model.Twitter;
 using WTwitter.Model.UserData;
 using WTwitter.ViewModel.Utility;
@@ -11,8 +13,7 @@ using WTwitter.ViewModel.Utility;
 namespace WTwitter.ViewModel
 {
 	/// <summary>
-	/// 設定ダイアログのViewModel。Edits the Option directly; CancelEdit puts back what BeginEdit
-	/// saw.
+	/// 設定ダイアログのViewModel。Optionを直接編集し、CancelEditでBeginEditのときの状態に戻す
 	/// </summary>
 	public sealed class OptionViewModel : ViewModelBase
 	{
@@ -44,7 +45,7 @@ namespace WTwitter.ViewModel
 			}
 		}
 
-		/// <summary>認証ページのURL。Shown too, for when no browser opens.</summary>
+		/// <summary>認証ページのURL。ブラウザが開かないときのために表示もする</summary>
 		public string AuthorizeUrl
 		{
 			get { return _authorizeUrl; }
@@ -81,7 +82,6 @@ namespace WTwitter.ViewModel
 			get { return TimelineSettingTemplate.Templates; }
 		}
 
-		private TimelineSettingTemplate _selectedTemplate;
 		public TimelineSettingTemplate SelectedTemplate
 		{
 			get { return _selectedTemplate; }
@@ -101,7 +101,6 @@ namespace WTwitter.ViewModel
 			get { return _option.TimelineSettings; }
 		}
 
-		private TimelineSetting _selectedTimeline;
 		public TimelineSetting SelectedTimeline
 		{
 			get { return _selectedTimeline; }
@@ -140,7 +139,7 @@ namespace WTwitter.ViewModel
 		#region Edit
 
 		/// <summary>
-		/// 編集を開始する。The account and the timelines are remembered for CancelEdit.
+		/// 編集を開始する。CancelEditのためにアカウントとタイムラインを覚えておく
 		/// </summary>
 		public void BeginEdit()
 		{
@@ -162,14 +161,22 @@ namespace WTwitter.ViewModel
 		}
 
 		/// <summary>
-		/// 編集を確定する。With OAuth chosen and a PIN typed, the access token is obtained and
-		/// kept where Option.Save writes it.
+		/// 編集を確定する。OAuth認証を使いPINが入力されていれば、アクセストークンを取得して
+		/// Option.Saveが保存するところに置く。取得できなければMessageで知らせ、トークンは元のまま
 		/// </summary>
 		public void CommitEdit()
 		{
 			if (UserInfo.IsUseOAuth && !string.IsNullOrEmpty(Verifier) && _requestToken != null)
 			{
-				_option.AccessTokenTmp = NewConsumer().GetAccessToken(_requestToken, Verifier, OAuthData.AccessTokenURL, OAuthData.AuthorizationRealm);
+				try
+				{
+					_option.AccessTokenTmp = NewConsumer().GetAccessToken(_requestToken, Verifier, OAuthData.AccessTokenURL, OAuthData.AuthorizationRealm);
+				}
+				catch (WebException e)
+				{
+					Message.Add(EventType.Error, "アクセストークンの取得に失敗しました", e.Message);
+					return;
+				}
 				_requestToken = null;
 				Verifier = "";
 			}
@@ -221,6 +228,8 @@ namespace WTwitter.ViewModel
 		private string _verifier;
 		private string _authorizeUrl;
 		private RequestToken _requestToken;
+		private TimelineSettingTemplate _selectedTemplate;
+		private TimelineSetting _selectedTimeline;
 		private Action _restore;
 		private RelayCommand _openAuthorizePageCommand;
 		private RelayCommand _addTimelineCommand;

@@ -16,7 +16,7 @@ namespace WTwitter.ViewModel
 		}
 
 		/// <summary>
-		/// アイテムを追加する。An item already held is not added again.
+		/// アイテムを追加する。保持済みのアイテムは追加しない
 		/// </summary>
 		public void Add(TimelineItemViewModel item)
 		{

@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace WTwitter.ViewModel
 {
 	/// <summary>
-	/// すべてのViewModelの基底クラス。Raises PropertyChanged for the views' bindings.
+	/// すべてのViewModelの基底クラス。Viewのバインディングのために変更を通知する
 	/// </summary>
 	public abstract class ViewModelBase : INotifyPropertyChanged
 	{

@@ -170,9 +170,9 @@ namespace TwitterStandIn
                     Json(context, Page(_posts, query).Select(p => StatusJson(p, me)));
                     return;
                 case "/search.json":
-                    var q = query["q"] ?? "";
+                    var words = (query["q"] ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     var japanese = new Regex("[\u3040-\u30ff\u4e00-\u9fff]");
-                    var found = _posts.Where(p => p.Text.IndexOf(q, StringComparison.OrdinalIgnoreCase) >= 0 && (query["lang"] != "ja" || japanese.IsMatch(p.Text)));
+                    var found = _posts.Where(p => words.All(w => p.Text.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0) && (query["lang"] != "ja" || japanese.IsMatch(p.Text)));
                     Json(context, new Dictionary<string, object> { { "results", Page(found, query).Select(SearchJson) } });
                     return;
                 case "/shorten":

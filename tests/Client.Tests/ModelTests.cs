@@ -8,6 +8,7 @@ using WTwitter.Model.Framework.TextSplitter;
 using WTwitter.Model.Twitter;
 using WTwitter.Model.Twitter.Json;
 using WTwitter.Model.UserData;
+using WTwitter.ViewModel;
 using WebUtility = WTwitter.Model.Utility.WebUtility;
 using Xunit;
 
@@ -36,7 +37,7 @@ namespace Client.Tests
         [Fact]
         public void TextIsSplitIntoLinksForUsersUrlsAndTags()
         {
-            var parts = TextComponent.Splitto("@bob see http://example.com/x?a=1 #tag").ToList();
+            var parts = Item(1, "al", "@bob see http://example.com/x?a=1 #tag").TextComponents;
 
             Assert.Equal(new[] { TextComponentType.Plain, TextComponentType.UserName, TextComponentType.Plain, TextComponentType.Url, TextComponentType.Plain, TextComponentType.Tag },
                 parts.Select(p => p.Type).ToArray());
@@ -48,15 +49,12 @@ namespace Client.Tests
         [Fact]
         public void MutingAUserSavesItAndHidesTheirItems()
         {
-            var file = TempFile();
-            var option = Option.Load(file);
             object raisedBy = null;
             NgFilterById.Common.FilterAdded += (sender, e) => raisedBy = sender;
 
-            option.AddNg(FilterTargetType.Id, "spammer");
-            NgFilterById.Common.AddNg("spammer");
+            new TimelineItemViewModel(Item(1, "spammer", "buy"), StandIn.SignIn("zed")).SetNgUserCommand.Execute(null);
 
-            Assert.Contains("spammer", Option.Load(file).Filters.Single(f => f.Target == FilterTargetType.Id).ngList);
+            Assert.Contains("spammer", Option.Load("Setting.xml").Filters.Single(f => f.Target == FilterTargetType.Id).ngList);
             Assert.Same(NgFilterById.Common, raisedBy);
             Assert.False(NgFilterById.Common.Judge(Item(1, "spammer", "buy")));
             Assert.True(NgFilterById.Common.Judge(Item(2, "friend", "hi")));

@@ -72,12 +72,25 @@ namespace Client.Tests
             StatusMethods.Update("Kiwi & <b>lime</b>", sue);
             StatusMethods.Update("apple", sue);
             var setting = (SearchTimelineSetting)TimelineSettingTemplate.Search.Generator();
-            setting.SearchText = "kiwi";
+            setting.SearchText = "LIME kiwi";
 
             var item = Assert.Single(StandIn.Read(new Timeline(setting, new SearchTwitterItemsReader(), null)).NewItems);
             Assert.Equal("Kiwi & <b>lime</b>", item.Text);
             Assert.Equal("sue", item.User.ScreenName);
             Assert.InRange(item.CreatedAt, DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+        }
+
+        [Fact]
+        public void ASearchReadWhoseEveryTryFailsIsReportedAsFailed()
+        {
+            var timeline = new Timeline(new TimelineSetting { Url = StandIn.BaseUrl + "/missing.json" }, new SearchTwitterItemsReader(), null);
+            ReadTimelineEventArgs read = null;
+            timeline.TimelineRead += (sender, e) => read = e;
+
+            timeline.UpdateAsync();
+            StandIn.WaitUntil(() => read != null);
+            Assert.Equal(TimelineReadResult.UnexpectedErrorOccurred, read.ResultType);
+            Assert.Empty(timeline.AllItems);
         }
 
         [Fact]
@@ -126,7 +139,8 @@ namespace Client.Tests
         {
             StandIn.SignIn("oli");
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
-            var option = new OptionViewModel(Option.Load(file));
+            var settings = Option.Load(file);
+            var option = new OptionViewModel(settings);
             option.BeginEdit();
             option.UserInfo.IsUseOAuth = true;
             // No browser opens on this machine: the test plays its part with the page's URL.
@@ -134,11 +148,19 @@ namespace Client.Tests
             Assert.True(opening == null || opening is Win32Exception);
             var page = WebRequest.Create(option.AuthorizeUrl);
             page.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("oli:secret"));
+            string pin;
             using (var reader = new StreamReader(page.GetResponse().GetResponseStream()))
             {
-                option.Verifier = Regex.Match(reader.ReadToEnd(), "id=\"pin\">(\\d+)<").Groups[1].Value;
+                pin = Regex.Match(reader.ReadToEnd(), "id=\"pin\">(\\d+)<").Groups[1].Value;
             }
 
+            MessageInfo refused = null;
+            Message.MessageAdded += (sender, e) => refused = e.Item;
+            option.Verifier = "0";
+            option.CommitEdit();
+            Assert.Equal(EventType.Error, refused.Type);
+            Assert.Null(settings.AccessTokenTmp);
+            option.Verifier = pin;
             option.CommitEdit();
             option.Save();
             var info = Option.Load(file).UserInfo;

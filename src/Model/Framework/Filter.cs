@@ -8,12 +8,12 @@ namespace WTwitter.Model.Framework
     public abstract class Filter
     {
         /// <summary>
-        /// 条件が追加されたときに発生する。The filter is the sender.
+        /// 条件が追加されたときに発生する。senderはこのフィルタ
         /// </summary>
         public event EventHandler FilterAdded;
 
         /// <summary>
-        /// 条件が削除されたときに発生する。The filter is the sender.
+        /// 条件が削除されたときに発生する。senderはこのフィルタ
         /// </summary>
         public event EventHandler FilterRemoved;
 

@@ -155,6 +155,12 @@ namespace WTwitter.Model.Framework
                 // can report it through the event.
                 e.Result = ex;
             }
+
+            //タイムアウトの場合、ネットエラーと同じ扱い
+            if (e.Result == null)
+            {
+                e.Result = new Exception("（おそらくタイムアウトしました）");
+            }
         }
 
         /// <summary>
@@ -165,7 +171,6 @@ namespace WTwitter.Model.Framework
             Exception ex = e.Result as Exception;
             if (ex != null) { OnReadItems(new ReadTimelineEventArgs(ex)); return; }
 
-            // Is null if every try failed without an exception; the loop below would then throw.
             List<ITimelineItem> items = e.Result as List<ITimelineItem>;
 
             //すでに読み込んである投稿はすくい取る

@@ -8,8 +8,8 @@ using WTwitter.Model.Utility;
 namespace WTwitter.Model.UserData
 {
     /// <summary>
-    /// 認証情報。UserName, Password, IsUseOAuth and AccessToken are saved in Setting.xml; the
-    /// verification state and the signed-in user are not.
+    /// 認証情報。UserName, Password, IsUseOAuth, AccessTokenはSetting.xmlに保存され、
+    /// 認証状態と認証されたユーザは保存されない
     /// </summary>
     public class AuthInfo
     {
@@ -42,8 +42,8 @@ namespace WTwitter.Model.UserData
         #region Methods
 
         /// <summary>
-        /// 認証が有効かどうかを確認する。A failed sign-in is reported through Message and gives
-        /// false; a WebException passes out to the caller.
+        /// 認証が有効かどうかを確認する。認証に失敗したらMessageで知らせてfalseを返す。
+        /// WebExceptionは呼び出し元に渡す
         /// </summary>
         public bool VerifyCredential()
         {

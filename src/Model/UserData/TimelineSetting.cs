@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 namespace WTwitter.Model.UserData
 {
     /// <summary>
-    /// 一つのタイムラインの設定。Saved in Setting.xml through Option.
+    /// 一つのタイムラインの設定。OptionによってSetting.xmlに保存される
     /// </summary>
     public class TimelineSetting
     {

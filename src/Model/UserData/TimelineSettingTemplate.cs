@@ -4,7 +4,7 @@ using WTwitter.Model.Framework;
 namespace WTwitter.Model.UserData
 {
     /// <summary>
-    /// タイムライン設定のひな形。One template for each kind of TimelineType.
+    /// タイムライン設定のひな形。TimelineTypeの種類ごとに一つある
     /// </summary>
     public sealed class TimelineSettingTemplate
     {
@@ -49,8 +49,7 @@ namespace WTwitter.Model.UserData
         #endregion
 
         /// <summary>
-        /// このひな形から新しいタイムライン設定を作る。Only the public and search timelines need
-        /// no sign-in.
+        /// このひな形から新しいタイムライン設定を作る。認証が要らないのはPublicとSearchだけ
         /// </summary>
         public TimelineSetting Generator()
         {

@@ -12,7 +12,6 @@ namespace WTwitter.Model.Framework.TextSplitter {
         /// <param name="text">対象となる文字列</param>
         /// <returns>構成員IEnumerable</returns>
         public static IEnumerable<TextComponent> Splitto(string text) {
-            // A new splitter is made on each call, so no state carries over between texts.
             return Splitter.Split(text);
         }
     }
