@@ -72,7 +72,6 @@ namespace TwitterStandIn
         readonly Random _random = new Random();
         readonly JavaScriptSerializer _json = new JavaScriptSerializer();
         long _nextId = 1000;
-        Thread _thread;
 
         /// <param name="port">the loopback port to listen on</param>
         /// <param name="setup">accounts as "name:password" and follows as "a&gt;b" (a follows b)</param>
@@ -98,13 +97,7 @@ namespace TwitterStandIn
         public void Start()
         {
             _listener.Start();
-            _thread = new Thread(Serve) { IsBackground = true };
-            _thread.Start();
-        }
-
-        public void Stop()
-        {
-            _listener.Close();
+            new Thread(Serve) { IsBackground = true }.Start();
         }
 
         void Serve()
@@ -245,7 +238,7 @@ namespace TwitterStandIn
                     {
                         { "remaining_hits", me.RemainingHits },
                         { "hourly_limit", HourlyLimit },
-                        { "reset_time", me.ResetTime.ToString("ddd MMM dd HH:mm:ss +0000 yyyy", CultureInfo.InvariantCulture) },
+                        { "reset_time", ApiDate(me.ResetTime) },
                         { "reset_time_in_seconds", (long)(me.ResetTime - new DateTime(1970, 1, 1)).TotalSeconds },
                     });
                     return;
