@@ -34,14 +34,20 @@ namespace WTwitter
 
             foreach (var fileName in Directory.GetFiles(AppInfo.BaseUri + "\\Skins", "*.xaml"))
             {
-                ResourceDictionary dic = XamlReader.Load(XmlReader.Create(fileName)) as ResourceDictionary;
-                appDictionary.MergedDictionaries.Add(dic);
+                using (var reader = XmlReader.Create(fileName))
+                {
+                    ResourceDictionary dic = XamlReader.Load(reader) as ResourceDictionary;
+                    appDictionary.MergedDictionaries.Add(dic);
+                }
             }
 
             foreach (var fileName in Directory.GetFiles(AppInfo.BaseUri + "\\Skins\\" + skin, "*.xaml"))
             {
-                ResourceDictionary dic = XamlReader.Load(XmlReader.Create(fileName)) as ResourceDictionary;
-                appDictionary.MergedDictionaries.Add(dic);
+                using (var reader = XmlReader.Create(fileName))
+                {
+                    ResourceDictionary dic = XamlReader.Load(reader) as ResourceDictionary;
+                    appDictionary.MergedDictionaries.Add(dic);
+                }
             }
             this.Resources = appDictionary;
 
@@ -50,6 +56,7 @@ namespace WTwitter
             if (viewModel.Initialize() == false)
             {
                 MessageBox.Show("初期化に失敗しました。時間をおいて再起動を試してみてください");
+                Shutdown();
                 return;
             }
 

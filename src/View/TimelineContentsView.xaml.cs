@@ -18,7 +18,7 @@ namespace WTwitter.View
             this.DataContextChanged += (sender, e) => 
             {
                 TimelineViewModel vm = (TimelineViewModel)e.NewValue;
-                IsReadOnly = vm.IsReadOnly;
+                IsReadOnly = vm != null && vm.IsReadOnly;
             };
         }
 

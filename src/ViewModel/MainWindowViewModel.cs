@@ -149,7 +149,11 @@ namespace WTwitter.ViewModel
                 // never removed.
                 var timelineToRemove = this.Timelines.Where(timeline => _option.TimelineSettings.Any(setting => setting.Name == timeline.DisplayName) == false && timeline.DisplayName != "All").ToList();
                 foreach (var timeline in timelineToRemove)
+                {
+                    timeline.Detach();
+                    _allItemTimeline.RemoveTimeline(timeline.SourceTimeline);
                     Timelines.Remove(timeline);
+                }
                 var settingToAdd = _option.TimelineSettings.Where(setting => this.Timelines.Any(timeline => timeline.DisplayName == setting.Name) == false).ToList();
                 foreach (var setting in settingToAdd)
                     OnNewTimelineSettingAdded(setting);

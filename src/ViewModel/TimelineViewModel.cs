@@ -306,6 +306,14 @@ namespace WTwitter.ViewModel
 		public TimelineSetting SettingInfo { get; private set; }
 
 		/// <summary>
+		/// 元になったタイムライン
+		/// </summary>
+		public ITimeline SourceTimeline
+		{
+			get { return _timeline; }
+		}
+
+		/// <summary>
 		/// 読み込み専用か
 		/// </summary>
 		public bool IsReadOnly { get; set; }
@@ -391,6 +399,20 @@ namespace WTwitter.ViewModel
 		public void StopAutoUpdate()
 		{
 			_timer.Stop();
+		}
+
+		/// <summary>
+		/// 取り除かれたタイムラインのタイマをすべて止め、フィルタのイベントを外す
+		/// </summary>
+		public void Detach()
+		{
+			StopAutoUpdate();
+			_itemsUpdateTimer.Stop();
+			_filters.ForEach((filter) =>
+			{
+				filter.FilterAdded -= OnFilterAdded;
+				filter.FilterRemoved -= OnFilterRemoved;
+			});
 		}
 
 		#endregion

@@ -81,6 +81,10 @@ namespace Client.Tests
             Assert.Equal("kiwi", ((SearchTimelineSetting)loaded.TimelineSettings[2]).SearchText);
             Assert.Equal("token", loaded.AccessTokenTmp.TokenValue);
             Assert.Equal("secret", loaded.UserInfo.AccessToken.TokenSecret);
+
+            // An older file with no UserInfo section still loads, with an empty account.
+            File.WriteAllText(file, "<Option />");
+            Assert.Null(Option.Load(file).UserInfo.AccessToken);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Text.RegularExpressions;
 using WTwitter.Model.Framework;
@@ -33,6 +34,11 @@ namespace Client.Tests
             var wrong = new AuthInfo { UserName = "ann", Password = "wrong" };
             Assert.False(wrong.VerifyCredential());
             Assert.Equal(AuthState.FailedToVerify, wrong.AuthState);
+
+            // The service's cursors are 64-bit numbers.
+            var page = (IdList)new DataContractJsonSerializer(typeof(IdList)).ReadObject(new MemoryStream(
+                Encoding.UTF8.GetBytes("{\"ids\":[2],\"next_cursor\":1374004777531007833,\"previous_cursor\":-1}")));
+            Assert.Equal(1374004777531007833, page.NextCursor);
         }
 
         [Fact]
@@ -119,6 +125,8 @@ namespace Client.Tests
             item.ToggleFavoriteCommand.Execute(null);
             Assert.True(item.Favorited);
             Assert.True(Assert.Single(StandIn.Read(TimelineSettingTemplate.Favorites, uma)).Favorited);
+            Assert.True(((TwitterItem)item.Item).RequestToChangeFavoritedValue(true, uma));
+            Assert.Single(StandIn.Read(TimelineSettingTemplate.Favorites, uma));
             item.ToggleFavoriteCommand.Execute(null);
             Assert.False(item.Favorited);
             Assert.Empty(StandIn.Read(TimelineSettingTemplate.Favorites, uma));

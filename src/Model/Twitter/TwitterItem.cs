@@ -189,7 +189,7 @@ namespace WTwitter.Model.Twitter
 
         public bool RequestToChangeFavoritedValue(bool favorited, AuthInfo info)
         {
-            if (!Favorited)
+            if (favorited)
             {
                 FavoritesMethod.Create(Id, info);
             }
@@ -197,7 +197,7 @@ namespace WTwitter.Model.Twitter
             {
                 FavoritesMethod.Destroy(Id, info);
             }
-            _item.Favorited = !_item.Favorited;
+            _item.Favorited = favorited;
             return _item.Favorited;
         }
 

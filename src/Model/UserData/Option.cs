@@ -134,11 +134,9 @@ namespace WTwitter.Model.UserData
             {
                 option = mySerializer.Deserialize(fs) as Option;
             }
-            // This reads UserInfo before the defaults are filled in, so a file with no UserInfo
-            // element throws here.
-            option.AccessTokenTmp = option.UserInfo.AccessToken;
             option._filename = filename;
             option.LoadDefaultForNullProperty();
+            option.AccessTokenTmp = option.UserInfo.AccessToken;
             return option;
         }
 

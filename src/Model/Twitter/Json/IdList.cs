@@ -10,9 +10,9 @@ namespace WTwitter.Model.Twitter.Json
         public List<long> Ids { get; set; }
 
         [DataMember(Name = "next_cursor")]
-        public int NextCursor { get; set; }
+        public long NextCursor { get; set; }
 
         [DataMember(Name = "previous_cursor")]
-        public int PreviousCursor { get; set; }
+        public long PreviousCursor { get; set; }
     }
 }
