@@ -11,7 +11,7 @@ namespace WTwitter.Model.Framework.TextSplitter {
         /// </summary>
         /// <param name="text">対象となる文字列</param>
         /// <returns>構成員IEnumerable</returns>
-        public static IEnumerable<TextComponent> Splitto(string text) {
+        public static IEnumerable<TextComponent> Split(string text) {
             return Splitter.Split(text);
         }
     }
