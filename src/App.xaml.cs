@@ -62,15 +62,15 @@ namespace WTwitter
 
             var mainWindow = new MainWindow(viewModel);
             mainWindow.DataContext = viewModel;
-            EventHandler eventHandller = null;
+            EventHandler eventHandler = null;
 
-            eventHandller = (sender, eArg) => 
+            eventHandler = (sender, eArg) => 
             { 
                 mainWindow.Close();
-                viewModel.RequestClose -= eventHandller;
+                viewModel.RequestClose -= eventHandler;
             };
 
-            viewModel.RequestClose += eventHandller;
+            viewModel.RequestClose += eventHandler;
             mainWindow.Icon = AppInfo.AppIcon;
             mainWindow.Show();
             

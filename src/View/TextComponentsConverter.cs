@@ -70,10 +70,10 @@ namespace WTwitter.View
                     case TextComponentType.Url:
                         var url = component as Url;
                         var hyperlinkForUrl = new Hyperlink();
-                        string urlUrl = url.Text;
-                        hyperlinkForUrl.Click += (sender,e) => OpenByBrowser(urlUrl);
+                        string urlString = url.Text;
+                        hyperlinkForUrl.Click += (sender,e) => OpenByBrowser(urlString);
                         hyperlinkForUrl.Inlines.Add("LINK");
-                        hyperlinkForUrl.ToolTip = urlUrl;
+                        hyperlinkForUrl.ToolTip = urlString;
                         hyperlinkForUrl.Style = hyperlinkStyle;
                         tb.Inlines.Add(hyperlinkForUrl);
                         break;

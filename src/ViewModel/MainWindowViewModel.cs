@@ -28,7 +28,7 @@ namespace WTwitter.ViewModel
 
         private ObservableCollection<ImageButton> _commandButtons = new ObservableCollection<ImageButton>();
         private ObservableCollection<TimelineViewModel> _timelines = new ObservableCollection<TimelineViewModel>();
-        private CollectionViewSource _TimelinesViewSource;
+        private CollectionViewSource _timelinesViewSource;
         private StatusBarViewModel _statusbar;
 
         #endregion
@@ -46,8 +46,8 @@ namespace WTwitter.ViewModel
             _userInfo = option.UserInfo;
             _allItemTimeline = new MultiSourceTimeline(_userInfo);
             _statusbar = new StatusBarViewModel(this);
-            _TimelinesViewSource = new CollectionViewSource();
-            _TimelinesViewSource.Source = _timelines;
+            _timelinesViewSource = new CollectionViewSource();
+            _timelinesViewSource.Source = _timelines;
         }
 
         /// <summary>
@@ -119,16 +119,16 @@ namespace WTwitter.ViewModel
 
         #region Option
 
-        private RelayCommand _optionDialogCommmand;
+        private RelayCommand _optionDialogCommand;
         public ICommand OptionDialogCommand
         {
             get
             {
-                if (_optionDialogCommmand == null)
+                if (_optionDialogCommand == null)
                 {
-                    _optionDialogCommmand = new RelayCommand(OpenOptionDialog);
+                    _optionDialogCommand = new RelayCommand(OpenOptionDialog);
                 }
-                return _optionDialogCommmand;
+                return _optionDialogCommand;
             }
         }
 
@@ -136,8 +136,8 @@ namespace WTwitter.ViewModel
         {
             // The dialog edits _option through this view model, so on return _option already holds
             // the new settings.
-            var oldOption = new OptionViewModel(_option);
-            var dialog = new View.OptionDialog(oldOption);
+            var optionViewModel = new OptionViewModel(_option);
+            var dialog = new View.OptionDialog(optionViewModel);
             var result = dialog.ShowDialog();
             if (result == true)
             {
@@ -297,7 +297,7 @@ namespace WTwitter.ViewModel
         public ObservableCollection<TimelineViewModel> Timelines { get { return _timelines; } }
         public ObservableCollection<ImageButton> CommandButtons { get { return _commandButtons; } }
         public StatusBarViewModel StatusBar { get { return _statusbar; } }
-        public CollectionViewSource TimelinesViewSource { get { return _TimelinesViewSource; } }
+        public CollectionViewSource TimelinesViewSource { get { return _timelinesViewSource; } }
 
         #endregion
     }

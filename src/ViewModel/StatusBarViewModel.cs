@@ -23,12 +23,12 @@ namespace WTwitter.ViewModel
 		{
 			get
 			{
-				if (_optionDialogCommmand == null)
+				if (_optionDialogCommand == null)
 				{
-					_optionDialogCommmand = new RelayCommand(_mainWindow.OpenOptionDialog);
+					_optionDialogCommand = new RelayCommand(_mainWindow.OpenOptionDialog);
 				}
 
-				return _optionDialogCommmand;
+				return _optionDialogCommand;
 			}
 		}
 
@@ -72,14 +72,14 @@ namespace WTwitter.ViewModel
 			string message = string.Format("[{0}] {1}", e.Item.Time.ToLocalTime().ToString("HH:mm"), e.Item.Message);
 			Text = message;
 
-			_resentMessagesList.Add(message);
+			_recentMessagesList.Add(message);
 			// Only one item is added per call, so removing a single entry keeps the count at ten.
-			if (_resentMessagesList.Count > _recentNumMax)
+			if (_recentMessagesList.Count > _recentNumMax)
 			{
-				_resentMessagesList.RemoveAt(0);
+				_recentMessagesList.RemoveAt(0);
 			}
 
-			RecentMassages = string.Join(Environment.NewLine, _resentMessagesList.ToArray());
+			RecentMassages = string.Join(Environment.NewLine, _recentMessagesList.ToArray());
 		}
 
 		#region Private Fields
@@ -87,9 +87,9 @@ namespace WTwitter.ViewModel
 		private string _text;
 		private string _recentMessages;
 		private const int _recentNumMax = 10;
-		private List<string> _resentMessagesList = new List<string>();
+		private List<string> _recentMessagesList = new List<string>();
 		private MainWindowViewModel _mainWindow;
-		private RelayCommand _optionDialogCommmand;
+		private RelayCommand _optionDialogCommand;
 
 		#endregion
 	}

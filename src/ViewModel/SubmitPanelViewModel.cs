@@ -93,10 +93,10 @@ namespace WTwitter.ViewModel
 			// CanSubmit needs non-empty text and no running operation.
 			get { return this._submitCommand ?? (this._submitCommand = new RelayCommand(param => this.Submit(), param => CanSubmit)); }
 		}
-		private ICommand _shotenUrlCommand;
+		private ICommand _shortenUrlCommand;
 		public ICommand ShortenUrlCommand
 		{
-			get { return _shotenUrlCommand ?? (_shotenUrlCommand = new RelayCommand(param => ShortenUrl())); }
+			get { return _shortenUrlCommand ?? (_shortenUrlCommand = new RelayCommand(param => ShortenUrl())); }
 		}
 		private object _lockForIsBusy = new object();
 
@@ -242,13 +242,13 @@ namespace WTwitter.ViewModel
 					this.StatusMessage = "URL短縮サービスにアクセスしています";
 					// Every URL match is replaced in EditingText by its shortened form; any
 					// exception stops the remaining URLs and is reported as a failure.
-					var Regex = new Regex(RegexPatterns.UrlPattern);
-					var m = Regex.Matches(EditingText);
-					foreach (Match M in m)
+					var regex = new Regex(RegexPatterns.UrlPattern);
+					var matches = regex.Matches(EditingText);
+					foreach (Match match in matches)
 					{
 
-						String shortenedUrl = BitlyUtility.Shorten(M.Value, Option.Instance.Bitly);
-						EditingText = EditingText.Replace(M.Value, shortenedUrl);
+						String shortenedUrl = BitlyUtility.Shorten(match.Value, Option.Instance.Bitly);
+						EditingText = EditingText.Replace(match.Value, shortenedUrl);
 					}
 				}
 				catch (Exception ex)

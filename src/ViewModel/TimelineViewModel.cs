@@ -430,7 +430,7 @@ namespace WTwitter.ViewModel
 			this.Update();
 		}
 
-		private void OnItemsAdded(object snder, ReadTimelineEventArgs e)
+		private void OnItemsAdded(object sender, ReadTimelineEventArgs e)
 		{
 			switch (e.ResultType)
 			{

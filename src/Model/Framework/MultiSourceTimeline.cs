@@ -56,9 +56,9 @@ namespace WTwitter.Model.Framework
             // Except uses the items' equality and also removes duplicates within the new batch
             // itself. The items are listed once, before AddRange, so the same list is added and
             // passed on.
-            var FilteredNewItems = e.NewItems.Except(AllItems).ToList();
-            _allItems.AddRange(FilteredNewItems);
-            _timelineRead(this, new ReadTimelineEventArgs(FilteredNewItems));
+            var filteredNewItems = e.NewItems.Except(AllItems).ToList();
+            _allItems.AddRange(filteredNewItems);
+            _timelineRead(this, new ReadTimelineEventArgs(filteredNewItems));
         }
 
         #endregion

@@ -149,13 +149,13 @@ namespace WTwitter.Model.UserData
             TimelineSettings.Add(template.Generator());
         }
 
-        public void AddNg(FilterTargetType targeType, string ngText)
+        public void AddNg(FilterTargetType targetType, string ngText)
         {
             // SingleOrDefault throws if two filters share the same target type.
-            var item = Filters.SingleOrDefault(_item => _item.Target == targeType);
+            var item = Filters.SingleOrDefault(filter => filter.Target == targetType);
             if (item == null)
             {
-                this.Filters.Add(new FilterSetting { Target = targeType, ngList = new List<string> { ngText } });
+                this.Filters.Add(new FilterSetting { Target = targetType, ngList = new List<string> { ngText } });
             }
             else
             {

@@ -46,10 +46,10 @@ namespace WTwitter.ViewModel.Utility
     {
         bool _isOn;
         BitmapImage _alternativeImage;
-        public ToggleImageButton(string description, ICommand command, BitmapImage _onImage, BitmapImage _offImage)
-            : base(description, command, _onImage)
+        public ToggleImageButton(string description, ICommand command, BitmapImage onImage, BitmapImage offImage)
+            : base(description, command, onImage)
         {
-            _alternativeImage = _offImage;
+            _alternativeImage = offImage;
         }
 
         public BitmapImage AlternativeImage
