@@ -40,7 +40,7 @@ namespace WTwitter.ViewModel
         /// Initialize is called.
         /// </summary>
         public MainWindowViewModel(Option option)
-            : base(string.Format("{0} version {1}", "すとれおじさん", "β 0.04"))
+            : base(string.Format("{0} version {1}", AppInfo.AppName, AppInfo.Version))
         {
             _option = option;
             _userInfo = option.UserInfo;

@@ -125,7 +125,7 @@ namespace WTwitter.ViewModel
 			this.Timeline = referenceTimeline;
 			_userInfo = info;
 			_replyTo = replyTo;
-			this.TextLimitRemain = 140;
+			this.TextLimitRemain = TextLengthLimit;
 			IdAutoCompleteChoice = new System.Collections.ObjectModel.ObservableCollection<UserViewModel>();
 			UserListForAutoComplete = new List<UserViewModel>();
 		}
