@@ -39,7 +39,6 @@ namespace WTwitter.View
             this.InitializeComponent();
         }
 
-        // override.
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
             _config.Top = this.Top;

@@ -48,7 +48,7 @@ namespace WTwitter.View
 			_target.CommitEdit();
 			this.BindingGroup.CommitEdit();
 			_target.UserInfo.Password = PasswordBox.Password;
-			(DataContext as OptionViewModel).Save();
+			_target.Save();
 			this.DialogResult = true;
 			this.Close();
 		}

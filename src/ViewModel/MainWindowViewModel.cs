@@ -56,7 +56,6 @@ namespace WTwitter.ViewModel
         /// </summary>
         public bool Initialize()
         {
-            var assemblyDirectory = Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName;
             foreach (var button in new[] {
                 new ImageButton("投稿", ShowSubmitPanelCommand, System.Windows.Application.Current.FindResource("SubmitImage") as System.Windows.Media.Imaging.BitmapImage),
                 new ImageButton("設定",OptionDialogCommand, System.Windows.Application.Current.FindResource("SettingImage") as System.Windows.Media.Imaging.BitmapImage),})
@@ -261,8 +260,7 @@ namespace WTwitter.ViewModel
                     throw new Exception("Settingのフォーマットが正しくありません");
             }
             _allItemTimeline.AddTimeline(timeline);
-            var viewModel = new TimelineViewModel(setting, _userInfo, timeline, filters);
-            return viewModel;
+            return new TimelineViewModel(setting, _userInfo, timeline, filters);
         }
 
         /// <summary>

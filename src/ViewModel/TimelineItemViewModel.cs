@@ -26,7 +26,6 @@ namespace WTwitter.ViewModel
 			_userVM = new UserViewModel(item.User, _authInfo.User);
 			// Records when this wrapper was created, not when the item was posted.
 			_shownToTimeline = DateTime.Now;
-			var binDir = Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName;
 			Update();
 		}
 		#region Command

@@ -479,8 +479,7 @@ namespace WTwitter.ViewModel
 		{
 			// Users are compared with Equals, so each distinct user enters the filter list once.
 			if (_allUsers.Any((item) => item.User.Equals(user)) == true) return;
-			var newUserViewModel = new UserViewModel(user, _authInfo.User);
-			_allUsers.Add(newUserViewModel);
+			_allUsers.Add(new UserViewModel(user, _authInfo.User));
 		}
 
 		private void OnFilterAdded(object sender, EventArgs e)

@@ -101,7 +101,7 @@ namespace WTwitter.Model.Framework
         /// <summary>片方が更新可能ならtrueを返す</summary>
         public bool IsUpdatable
         {
-            get { if (_sourceTimelines.Count > 0) if (_sourceTimelines.Any(timeline => timeline.IsUpdatable)) return true; return false; }
+            get { return _sourceTimelines.Any(timeline => timeline.IsUpdatable); }
         }
 
         private AuthInfo _info;

@@ -69,8 +69,6 @@ namespace WTwitter.Model.Twitter
 			{
 				if (string.IsNullOrEmpty(_detailDescription))
 				{
-					// InReplyTo is passed as a sixth argument, but the format string has no slot
-					// for it.
 					_detailDescription = string.Format(
 						"Id: {1}{0}" +
 						"ScreenName: {2}{0}" +
@@ -78,7 +76,7 @@ namespace WTwitter.Model.Twitter
 						"CreatedAt: {4}{0}",
 						Environment.NewLine,
 						Id, User.ScreenName, User.Name,
-						CreatedAtString, InReplyTo);
+						CreatedAtString);
 				}
 				return _detailDescription;
 			}

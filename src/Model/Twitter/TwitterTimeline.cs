@@ -61,8 +61,7 @@ namespace WTwitter.Model.Twitter
                      using (var result = WebUtility.GetResponse(this.Url, "GET", parameters, AuthInfo))
                      using (var dataStream = result.GetResponseStream())
                      {
-                         IEnumerable<ITimelineItem> items = _itemsReader.Read(dataStream);
-                         e.Result = items.ToList();
+                         e.Result = _itemsReader.Read(dataStream).ToList();
                      }
                  }, () => e.Result != null, 5, TimeSpan.FromMilliseconds(500));
             }

@@ -120,11 +120,10 @@ namespace WTwitter.Model.Utility {
             //OAuth認証アプリケーションのトークン情報
             var token = new Consumer(OAuthData.ConsumerKey, OAuthData.ConsumerSecret);
             //Webレスポンスを返す
-            var response = token.AccessProtectedResource(
+            // The response is not disposed here; the caller owns it.
+            return token.AccessProtectedResource(
                 info.AccessToken, url, method, OAuthData.AuthorizationRealm, authParameters
             );
-            // The response is not disposed here; the caller owns it.
-            return response;
 
         }
 
