@@ -92,7 +92,7 @@ namespace WTwitter.Model.Framework
             remove { this._timelineRead -= value; }
         }
 
-        /// <summary>タイムラインのリストを返すことを依頼する。ForeUpdateを呼ぶ必要はない</summary>
+        /// <summary>タイムラインのリストを返すことを依頼する。ForceUpdateを呼ぶ必要はない</summary>
         public List<ITimelineItem> AllItems
         {
             get { return _allItems; }

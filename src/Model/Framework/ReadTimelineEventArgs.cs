@@ -4,7 +4,7 @@ using System.Net;
 
 namespace WTwitter.Model.Framework {
     /// <summary>
-    /// TimelineReadedイベントのイベントデータを表すクラス。
+    /// TimelineReadイベントのイベントデータを表すクラス。
     /// </summary>
     public sealed class ReadTimelineEventArgs : EventArgs {
         /// <summary>

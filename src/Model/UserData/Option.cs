@@ -50,7 +50,7 @@ namespace WTwitter.Model.UserData
         /// <summary>タイムラインフィルタ</summary>
         public List<FilterSetting> Filters { get; set; }
 
-        /// <summary>ユーザーインターフェースのスキン。やっぱり使われない。</summary>
+        /// <summary>ユーザーインターフェースのスキン</summary>
         public string Skin { get; set; }
 
         /// <summary>シリアライズ用のAccessToken。このプロパティとUserInfo.AccessTokenは一致しなければいけない</summary>
