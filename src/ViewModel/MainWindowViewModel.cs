@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Windows.Data;
 using System.Windows.Input;
@@ -11,7 +10,6 @@ using WTwitter.Model.Framework;
 using WTwitter.Model.Twitter;
 using WTwitter.Model.UserData;
 using WTwitter.ViewModel.Utility;
-using System.IO;
 using Filter = WTwitter.Model.Framework.Filter;
 using WTwitter.Model.SearchTwitter;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using WTwitter.Model.Filters;
 using WTwitter.Model.Framework;
 using WTwitter.Model.Framework.TextSplitter;
